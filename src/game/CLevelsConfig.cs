@@ -30,6 +30,7 @@ namespace game
 
            Instance = this;
            DontDestroyOnLoad(this.gameObject);
+           addAll();
         }
         /// <summary>
         /// Index 0 is 0 so the list can be indexed straight by a level number starting at 1.

@@ -76,7 +76,7 @@ namespace game
 			ResourceList new_res = CLevelController.Instance.UseAllIncomeResourcesBonus(self.config.getCurrentStage().Incom.Resources);
 			CLevelController.Instance.AddResource(new_res);
 			
-			self.finishWorking();
+			self.finishWorking(null);
 			mouseExitButton();
 		}
 		

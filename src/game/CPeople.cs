@@ -151,8 +151,13 @@ public class CPeople: MonoBehaviour {
 			p_next_position = NextTargetRandom();
 		}
 		else {
+			List<int> walking = road;
 			p_next_position = NextTargetRoad();
+			// Arrived set out on a new road, which is already under way.
+			if ( road != walking ) return;
 		}
+		// Arrived at the road end: nothing is left to walk to.
+		if ( !isMoving ) return;
 		// Из-за угла преобразование
 		p_next_position.z += p_next_position.y * angle;
 

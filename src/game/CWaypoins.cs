@@ -250,7 +250,12 @@ namespace game
             List<int> road = new List<int>();      // добавляем путь в обратном порядке
             // The search runs from to to from, so following search_parent from `from` gives the
             // path in forward order.
-            readWay(to, from);
+            // Parents are left over from earlier searches, so they are only followed when this
+            // search reached `from`.
+            if (!readWay(to, from))
+            {
+                return road;
+            }
             Point start = points[from];
 
             for (Point t = start; t.point_number != to; t = t.search_parent)

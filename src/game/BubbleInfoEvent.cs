@@ -1,0 +1,8 @@
+using System;
+using UnityEngine.Events;
+
+namespace game
+{
+    [Serializable]
+    public class BubbleInfoEvent : UnityEvent<BubbleInfo> {}
+}

@@ -1,0 +1,7 @@
+namespace game
+{
+    [System.Serializable]
+    public class CCraftConfig
+    {
+    }
+}

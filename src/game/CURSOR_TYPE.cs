@@ -1,0 +1,8 @@
+namespace game
+{
+    public enum CURSOR_TYPE
+    {
+        NORMAL_CURSOR,
+        HIT_CURSOR
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public enum DIFFICULTY_NAMES
+    {
+        EASY,
+        NORMAL,
+        HARD
+    }
+}

@@ -1,0 +1,8 @@
+namespace game
+{
+    public enum LEVEL_MUSIC_TYPE
+    {
+        LEVEL_MUSIC,
+        MINI_GAME_MUSIC
+    }
+}
