@@ -23,6 +23,7 @@ public static class Scenes
         Host.SceneBuilder = Build;
         current = name;
         all[name][0]();
+        Host.SceneName = name;
         return true;
     }
 

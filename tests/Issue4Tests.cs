@@ -245,11 +245,11 @@ public class Issue4Tests
         Assert.Equal(1, timing.medal);
         timing.ChangeCurentTimer(200);
         Assert.Equal(0, timing.medal);
-        timing.ChangeCurentTimer(-5000);
-        Assert.Equal("0:00", Text("timing"));
+        timing.ChangeCurentTimer(-1100);
+        Assert.Equal(3, timing.medal);
         timing.StopTimer();
         Host.Run(2);
-        Assert.Equal("0:00", Text("timing"));
+        Assert.Equal("0:03", Text("timing"));
     }
 
     [Fact]

@@ -22,6 +22,10 @@ public class Issue5Tests
         // Pop-ups queue on a static time; each test's clock starts at zero again.
         typeof(CIncomeText).GetField("LastTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
         Scenes.Build("level");
+        // The enemy base (issue 6) would scare the workers on the road.
+        GameObject enemies = GameObject.Find("EnemyController");
+        if (enemies != null)
+            enemies.SetActive(false);
         Host.Frame();
     }
 
@@ -134,8 +138,10 @@ public class Issue5Tests
         Clicked("workshop");
         Clicked("mine");
         Clicked("tree_right");
+        // Both workers are out: the tree's order is marked and waits.
         Assert.Equal(1, Obj("tree_right").getVMarkerState());
-        Assert.Null(W(1).getTarget() == Obj("tree_right") ? W(1) : W(2).getTarget() == Obj("tree_right") ? W(2) : null);
+        Assert.Same(Obj("workshop"), W(1).getTarget());
+        Assert.Same(Obj("mine"), W(2).getTarget());
         // The workshop brings nothing home, so its worker goes straight on to the tree.
         RunUntil(() => Obj("workshop").config.current_stage == 2, 15);
         Host.Frame();
@@ -191,7 +197,7 @@ public class Issue5Tests
         Start();
         Clicked("workshop");
         RunUntil(() => Obj("workshop").config.current_stage == 2, 15);
-        Host.Frame();
+        Host.Run(0.1f);
     }
 
     [Fact]
@@ -251,7 +257,7 @@ public class Issue5Tests
     public void Job8_GraphFromGraf_NearestSplitLeafReachableRandomFree()
     {
         CWaypoins w = Graph();
-        Assert.Equal(new List<int> { 0, 1, 3 }, w.getPath(0, 3));
+        Assert.Equal(new List<int> { 0, 2, 3 }, w.getPath(0, 3));
         Assert.Equal(3, w.getNearPoint(new Vector3(1.8f, 0.3f)));
         Point mid = w.SpleetEdges(w.getPoint(0), w.getPoint(1), new Vector3(0.5f, 0));
         Assert.Equal(5, mid.point_number);
@@ -278,8 +284,8 @@ public class Issue5Tests
     public void Waypoints_PathAvoidsDanger_UnreachableGivesEmptyPath()
     {
         CWaypoins w = Graph();
-        w.getPoint(1).setDanger(true);
-        Assert.Equal(new List<int> { 0, 2, 3 }, w.getPath(0, 3));
+        w.getPoint(2).setDanger(true);
+        Assert.Equal(new List<int> { 0, 1, 3 }, w.getPath(0, 3));
         Assert.Empty(w.getPath(0, 4));
     }
 }

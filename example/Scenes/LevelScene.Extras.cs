@@ -83,12 +83,10 @@ public static partial class LevelScene
         GameObject death = Kit.Obj("image_death", skeleton.transform);
         Kit.Obj("body", death.transform).AddComponent<SkinnedMeshRenderer>();
         death.SetActive(false);
-        // Behind the body, so a click on the skeleton reaches its own collider.
-        GameObject radar = Kit.Obj("radar_zone", skeleton.transform);
-        radar.transform.localPosition = new Vector3(0, 0, 0.1f);
-        radar.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
-        Kit.Obj("tip", skeleton.transform, 0, 1.2f).AddComponent<SpriteRenderer>().gameObject.SetActive(false);
-        Kit.Box(skeleton, 1, 1.6f);
+        // The radar is round the feet; a click on the body above it reaches the skeleton.
+        Kit.Obj("radar_zone", skeleton.transform).AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+        Kit.Obj("tip", skeleton.transform, 0, 2.4f).AddComponent<SpriteRenderer>().gameObject.SetActive(false);
+        Kit.Box(skeleton, 1, 2).offset = new Vector2(0, 1);
         EnemySkeleton enemy = skeleton.AddComponent<EnemySkeleton>();
         enemy.speed = 1.5f;
         enemy.max_HP = 3;
@@ -125,7 +123,7 @@ public static partial class LevelScene
         }
         Kit.Print("worker speed", Workers[0].speed.ToString("0.0"));
         Kit.Print("hero", BangScene.Pos(Hero.transform) + " " + (Hero.GetComponent<FightingWeapon>().enabled ? "fighting"
-            : Hero.isInHome() ? "home" : Hero.GetComponent<FightingWeapon>().target_enemy ? "chasing" : "walking"));
+            : Hero.isInHome() ? "home" : Hero.GetComponent<FightingWeapon>().target_enemy ? "chasing" : "going home"));
         foreach (EnemyBase b in Enemies.enemies_base)
             foreach (CEnemy e in b.enemies)
             {

@@ -4,6 +4,9 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using game;
 
+// The level's internal fields are read by the tests too.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 /// <summary>
 /// The level: waypoints, workers, level objects (resource and worker stage, timed stage, click
 /// stage, upgrade building, two trees), the info bubble and the income pop-ups.
@@ -42,8 +45,9 @@ public static partial class LevelScene
         GameController.Current_level_number = Level;
         Host.BeginScene("level");
         Root = Kit.Obj("Level");
-        Canvas = Kit.Obj("Canvas").transform;
-        Canvas.gameObject.AddComponent<Canvas>();
+        GameObject canvas = Kit.Obj("Canvas");
+        canvas.AddComponent<Canvas>();
+        Canvas = canvas.transform;
 
         Graf graf = Root.AddComponent<Graf>();
         graf.graph_name = "roads";
@@ -113,7 +117,7 @@ public static partial class LevelScene
         locked.isPapallelWorks = false;
         locked.interaction.EndInteraction.AddListener(chest.AddAllIncom);
         Work(chest, "open", Res(0, 0, 0, 0, 0), Res(0, 0, 0, 5, 0), "Open", 1);
-        GameObject clicker = Kit.Obj("clicker", chest.transform, 0, -1.3f);
+        GameObject clicker = Kit.Obj("clicker", chest.transform, 1.3f, 0);
         clicker.AddComponent<SpriteRenderer>();
         Kit.Box(clicker, 0.8f, 0.8f);
         clicker.AddComponent<Clicker>();

@@ -27,8 +27,9 @@ namespace game
         public int random_res_count = 20;
 
         /// <summary>
-        /// Everything the level's objects gave, counted once when it was earned (read by the
-        /// awards); the start stock, refunds and bonuses are not in it.
+        /// What the level's objects gave (read by the awards), counted once where it was earned:
+        /// a worker's bag is counted at the object, not again at home. The start stock, refunds,
+        /// skill gifts and upgrade income are not in it.
         /// </summary>
         public ResourceList all_level_resource { get; private set; }
 

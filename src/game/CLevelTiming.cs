@@ -47,11 +47,11 @@ namespace game
 		}
 
 		/// <summary>
-		/// Shifts the counted time; the freeze skill takes 5 seconds off. It does not go below zero.
+		/// Shifts the counted time; the freeze skill takes 5 seconds off.
 		/// </summary>
 		public void ChangeCurentTimer(float delta)
 		{
-			curentTime = Mathf.Max(0, curentTime + delta);
+			curentTime += delta;
 			showTime();
 		}
 
