@@ -22,7 +22,6 @@ public static partial class LevelScene
 
     static partial void BuildExtras()
     {
-        Transform ui = Canvas.gameObject.transform;
         foreach (E_SKILL_TYPE type in new[] { E_SKILL_TYPE.E_SKILL_FAST_SPEED, E_SKILL_TYPE.E_SKILL_FREEZE,
             E_SKILL_TYPE.E_SKILL_MORE_RES, E_SKILL_TYPE.E_SKILL_PLUS_WORKER, E_SKILL_TYPE.E_SKILL_PLUS_RES })
             Config.skills.Add(new CLevelConfig.Skill(type, 5));
@@ -34,7 +33,7 @@ public static partial class LevelScene
         Kit.Box(prefab, 1, 1);
         CSkillButton button = prefab.AddComponent<CSkillButton>();
         Host.Prefab(prefab);
-        GameObject bar = Kit.Obj("skills", ui, -6, -6);
+        GameObject bar = Kit.Obj("skills", Canvas, -6, -6);
         GameObject tip = Kit.Obj("tip", bar.transform, 0, 1);
         tip.AddComponent<Image>();
         CImageHolder tips = tip.AddComponent<CImageHolder>();
@@ -104,7 +103,7 @@ public static partial class LevelScene
         Enemies = enemiesGo.AddComponent<CEnemyController>();
         Enemies.enemies_base = new List<EnemyBase> { enemyBase };
 
-        GameObject result = Kit.Obj("result", ui);
+        GameObject result = Kit.Obj("result", Canvas);
         Kit.Text("result_text", result.transform);
         Result = result.AddComponent<CLevelResult>();
         result.SetActive(false);

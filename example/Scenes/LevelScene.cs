@@ -63,17 +63,7 @@ public static partial class LevelScene
         Config = Kit.Obj("LevelConfig", Root.transform).AddComponent<CLevelConfig>();
         Config.start_resorce = Res(20, 0, 10, 0, 0);
         Config.tools_upgrade_count = 2;
-        Config.objectives = new List<CObective>();
-        Config.skills = new List<CLevelConfig.Skill>();
-        Config.EndLevelEvent = new UnityEvent();
-        CLevelsConfig levels = Kit.Obj("LevelsConfig").AddComponent<CLevelsConfig>();
-        levels.LevelsGoldTime = new List<float>();
-        levels.ExtraLevelsGoldTime = new List<float>();
-        levels.CollectorGoldTime = new List<float>();
-        levels.HardLevelsGoldTime = new List<float>();
-        levels.HardExtraLevelsGoldTime = new List<float>();
-        levels.HardCollectorGoldTime = new List<float>();
-        levels.HeroSprites = new List<Sprite>();
+        Kit.Obj("LevelsConfig").AddComponent<CLevelsConfig>();
         GameObject timing = Kit.Obj("timing", Canvas);
         Kit.Text("level_time", timing.transform);
         timing.AddComponent<CLevelTiming>();

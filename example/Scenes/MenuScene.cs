@@ -22,14 +22,7 @@ public static class MenuScene
         Host.BeginScene("menu");
         Kit.Obj("SceneManager").AddComponent<CSceneManager>();
         Kit.Obj("AwardLevels").AddComponent<CAwardLevelsHolder>();
-        CLevelsConfig levels = Kit.Obj("LevelsConfig").AddComponent<CLevelsConfig>();
-        levels.LevelsGoldTime = new List<float>();
-        levels.ExtraLevelsGoldTime = new List<float>();
-        levels.CollectorGoldTime = new List<float>();
-        levels.HardLevelsGoldTime = new List<float>();
-        levels.HardExtraLevelsGoldTime = new List<float>();
-        levels.HardCollectorGoldTime = new List<float>();
-        levels.HeroSprites = new List<Sprite>();
+        Kit.Obj("LevelsConfig").AddComponent<CLevelsConfig>();
 
         GameObject canvas = Kit.Obj("Canvas");
         canvas.AddComponent<Canvas>();

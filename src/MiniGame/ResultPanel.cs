@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using game;
 
 namespace MiniGame
@@ -11,16 +10,7 @@ namespace MiniGame
 	{
 		public void show()
 		{
-			int medal = FindObjectOfType<StarScore>().getCurentResult() + 1;
-			// saveResults compares with the old medal, so it runs before the new one is written.
-			CInGameAwards.Instance.saveResults();
-			string key = "level" + GameController.Current_level_number + "_medal";
-			if (CProfileManager.getProperty(key) < medal)
-				CProfileManager.setProperty(key, medal);
-			CProfileManager.saveProfile();
-
-			GetComponentInChildren<Text>(true).text = "Медаль: " + medal;
-			gameObject.SetActive(true);
+			CLevelResult.showMedal(this, FindObjectOfType<StarScore>().getCurentResult() + 1);
 		}
 	}
 }

@@ -10,7 +10,14 @@ namespace game
 	{
 		public void show()
 		{
-			int medal = CLevelTiming.Instance.medal;
+			showMedal(this, CLevelTiming.Instance.medal);
+		}
+
+		/// <summary>
+		/// Shared with the mini-games' result panel.
+		/// </summary>
+		public static void showMedal(MonoBehaviour panel, int medal)
+		{
 			// saveResults compares with the old medal, so it runs before the new one is written.
 			CInGameAwards.Instance.saveResults();
 			string key = "level" + GameController.Current_level_number + "_medal";
@@ -18,8 +25,8 @@ namespace game
 				CProfileManager.setProperty(key, medal);
 			CProfileManager.saveProfile();
 
-			GetComponentInChildren<Text>(true).text = "Медаль: " + medal;
-			gameObject.SetActive(true);
+			panel.GetComponentInChildren<Text>(true).text = "Медаль: " + medal;
+			panel.gameObject.SetActive(true);
 		}
 	}
 }
