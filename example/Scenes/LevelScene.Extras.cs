@@ -54,15 +54,7 @@ public static partial class LevelScene
         Awards = extras.AddComponent<CInGameAwards>();
 
         // The hero stays seen at home: it follows an enemy without addTarget, which shows workers.
-        GameObject go = Kit.Obj("hero", Root.transform);
-        GameObject image = Kit.Obj("image", go.transform);
-        image.AddComponent<SpriteRenderer>();
-        Animator animator = image.AddComponent<Animator>();
-        animator.AddState(0, "InHome");
-        animator.AddState(1, "InHome");
-        animator.AddState(1, "GoBack");
-        Kit.Obj("carpet", image.transform).AddComponent<SpriteRenderer>().gameObject.SetActive(false);
-        Kit.Obj("tools", image.transform).AddComponent<ToolsActivator>();
+        GameObject go = WorkerBody("hero");
         go.AddComponent<FightingWeapon>().attack_speed = 0.5f;
         Hero = go.AddComponent<CHero>();
         Hero.speed = 3;
@@ -74,9 +66,9 @@ public static partial class LevelScene
         // The skeleton waits off the field until its base sends it along the road.
         GameObject skeleton = Kit.Obj("skeleton", null, 30, -30);
         skeleton.AddComponent<AudioSource>();
-        image = Kit.Obj("image", skeleton.transform);
+        GameObject image = Kit.Obj("image", skeleton.transform);
         image.AddComponent<SpriteRenderer>();
-        animator = image.AddComponent<Animator>();
+        Animator animator = image.AddComponent<Animator>();
         animator.AddState(0, "Move");
         animator.AddState(0, "Die");
         GameObject death = Kit.Obj("image_death", skeleton.transform);

@@ -145,7 +145,8 @@ public static partial class LevelScene
         Host.EndScene();
     }
 
-    static CWorker Worker(string name, float x, float y, bool magick)
+    // What CWorker (and CHero) expect to find: the animated image, carpet, tools and timing slider.
+    internal static GameObject WorkerBody(string name)
     {
         GameObject go = Kit.Obj(name, Root.transform);
         GameObject image = Kit.Obj("image", go.transform);
@@ -160,7 +161,12 @@ public static partial class LevelScene
         Kit.Obj("carpet", image.transform).AddComponent<SpriteRenderer>().gameObject.SetActive(false);
         Kit.Obj("hammer", Kit.Obj("tools", image.transform).AddComponent<ToolsActivator>().transform).AddComponent<SpriteRenderer>();
         Kit.Obj("timing", go.transform, 0, 1).AddComponent<Slider>();
-        CWorker worker = go.AddComponent<CWorker>();
+        return go;
+    }
+
+    static CWorker Worker(string name, float x, float y, bool magick)
+    {
+        CWorker worker = WorkerBody(name).AddComponent<CWorker>();
         worker.speed = 3;
         worker.idle_after_work_time = 0.5f;
         worker.hero_type = E_PEOPLE_TYPE.E_WORKER;
