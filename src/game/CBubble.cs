@@ -30,7 +30,11 @@ namespace game
 
         public void ShowBubble(BubbleInfo info)
         {
-            hideBubble();
+            if (showing != null)
+            {
+                StopCoroutine(showing);
+            }
+            bubble.SetActive(false);
             showing = StartCoroutine(showAfterDelay(info));
         }
 
@@ -87,6 +91,7 @@ namespace game
                 showing = null;
             }
             bubble.SetActive(false);
+            GameController.setCursor(CURSOR_TYPE.NORMAL_CURSOR);
         }
 
         public void NeedResourcesSound()

@@ -163,8 +163,8 @@ public class CPeople: MonoBehaviour {
 
 		// Already here
 		if ( p_next_position == transform.position ) {
-			// The worker is already at this target, so it advances to the following one. Recursion
-			// ends once NextTargetRoad reaches the road end and returns the current position.
+			// The worker is already at this target, so it advances to the following one. At the
+			// road end the isMoving check above stops the recursion.
 			goToNextPoint ();
 			return;
 		}
@@ -237,8 +237,8 @@ public class CPeople: MonoBehaviour {
 			Arrived();
 			if ( isInHome() )
 				lastRoadPoint = home_point;
-			// Returning the current position leads goToNextPoint to treat the worker as already
-			// there.
+			// goToNextPoint does not walk to this position: isMoving is false now, or Arrived set
+			// out on a new road.
 			return transform.position;
 		}
 		

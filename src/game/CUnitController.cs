@@ -128,7 +128,9 @@ namespace game
         }
 
         /// <summary>
-        /// Cancels the last order for obj, or all of them, and resets obj, which refunds its price.
+        /// Cancels all orders for obj, or the asking one: a panicking worker on obj, else one still
+        /// walking to it, else the last queued order, else the worker sent last. Resets obj, which
+        /// refunds its price.
         /// </summary>
         public void removeWorkerTarget(CUniversalObject obj, bool all)
         {
@@ -138,6 +140,17 @@ namespace game
             }
 
             bool removed = false;
+            if (!all)
+            {
+                CWorker asking = busy_workers.FindLast(w => w.getTarget() == obj && w.isWorkerInPanic());
+                if (asking == null) asking = busy_workers.FindLast(w => w.getTarget() == obj && w.isMoving);
+                if (asking != null)
+                {
+                    busy_workers.Remove(asking);
+                    asking.removeTarget(obj);
+                    removed = true;
+                }
+            }
             for (int i = orders.Count - 1; i >= 0 && (all || !removed); i--)
             {
                 if (orders[i].target == obj)

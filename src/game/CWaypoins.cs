@@ -260,7 +260,8 @@ namespace game
 
             for (Point t = start; t.point_number != to; t = t.search_parent)
             {
-                // A null parent means `from` can't reach `to`, and an empty list is returned.
+                // readWay reached `from` above, so the parents lead to `to`; a null parent would
+                // still give an empty list.
                 if (t == null)
                 {
                     return new List<int>();

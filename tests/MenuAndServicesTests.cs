@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 using game;
 
-public class Issue3Tests
+public class MenuAndServicesTests
 {
     static void Fresh()
     {

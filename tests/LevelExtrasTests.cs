@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using game;
 
-public class Issue6Tests
+public class LevelExtrasTests
 {
     // BaseResources: 0 food, 1 cola (the drink), 2 materials, 3 gold, 4 water.
     static Sprite R(int i) { return ResourceList.BaseResources[i]; }
@@ -60,7 +60,7 @@ public class Issue6Tests
     }
 
     [Fact]
-    public void Job10_SkillBarFromConfig_EachSkillChangesTheGame()
+    public void SkillBarFromConfig_EachSkillChangesTheGame()
     {
         Start();
         Assert.Equal(5, LevelScene.Skills.GetComponentsInChildren<CSkillButton>().Length);
@@ -128,7 +128,7 @@ public class Issue6Tests
     }
 
     [Fact]
-    public void Job11_HeroSkillsFromProfile_RaiseSpeedIncomeAndSkillTime()
+    public void HeroSkillsFromProfile_RaiseSpeedIncomeAndSkillTime()
     {
         Host.Reset();
         PlayerPrefs.DeleteAll();
@@ -157,7 +157,7 @@ public class Issue6Tests
     }
 
     [Fact]
-    public void Job12_ClickedEnemySendsTheHero_WhoKillsIt_ItReturnsToThePool()
+    public void ClickedEnemySendsTheHero_WhoKillsIt_ItReturnsToThePool()
     {
         Start();
         RunUntil(() => Seen(Enemy), 9);
@@ -238,7 +238,7 @@ public class Issue6Tests
     }
 
     [Fact]
-    public void Job13_LastStageOpensResult_SaveResultsAddsAwardsToProfile()
+    public void LastStageOpensResult_SaveResultsAddsAwardsToProfile()
     {
         Start();
         LevelScene.Enemies.gameObject.SetActive(false);

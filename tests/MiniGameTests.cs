@@ -9,7 +9,7 @@ using BangGame;
 using CardGame;
 using CarGame;
 
-public class Issue4Tests
+public class MiniGameTests
 {
     static void Start(System.Action build)
     {

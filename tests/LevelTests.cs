@@ -7,7 +7,7 @@ using Xunit;
 using game;
 using Object = UnityEngine.Object;
 
-public class Issue5Tests
+public class LevelTests
 {
     // BaseResources: 0 food, 1 cola, 2 materials, 3 gold, 4 water.
     static Sprite R(int i) { return ResourceList.BaseResources[i]; }
@@ -22,7 +22,7 @@ public class Issue5Tests
         // Pop-ups queue on a static time; each test's clock starts at zero again.
         typeof(CIncomeText).GetField("LastTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
         Scenes.Build("level");
-        // The enemy base (issue 6) would scare the workers on the road.
+        // The enemy base (level extras) would scare the workers on the road.
         GameObject enemies = GameObject.Find("EnemyController");
         if (enemies != null)
             enemies.SetActive(false);
@@ -69,7 +69,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void Job7_ClickPaysAndSendsWorker_WorkAdvancesStage_BagCountedOnceAtHome()
+    public void ClickPaysAndSendsWorker_WorkAdvancesStage_BagCountedOnceAtHome()
     {
         Start();
         CUniversalObject mine = Obj("mine");
@@ -88,7 +88,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void Job7_HoverShowsBubble_RightClickCancelsWithRefund()
+    public void HoverShowsBubble_RightClickCancelsWithRefund()
     {
         Start();
         Host.MousePosition = Obj("mine").transform.position;
@@ -150,6 +150,27 @@ public class Issue5Tests
     }
 
     [Fact]
+    public void ScaredWorkerCancelsItsOwnOrder_TheOtherFinishes()
+    {
+        Start();
+        CUniversalObject mine = Obj("mine");
+        Stage dig = mine.config.getCurrentStage();
+        dig.Workers = new[] { dig.Workers[0], dig.Workers[0] };
+        List<Vector3> offsets = Kit.Get<List<Vector3>>(mine, "Offsets");
+        offsets.Add(offsets[0]);
+        Clicked("mine");
+        Clicked("mine");
+        Assert.Same(mine, W(2).getTarget());
+        Host.Run(0.5f);
+        W(1).ScareMe();
+        Assert.Null(W(1).getTarget());
+        Assert.Same(mine, W(2).getTarget());
+        Assert.Equal(15, Stock(0));
+        RunUntil(() => W(1).isInHome() && W(2).getTarget() == null, 15);
+        Assert.Equal(10, CLevelController.Instance.all_level_resource[R(3)]);
+    }
+
+    [Fact]
     public void TimedStageAdvancesByItself_ClickStageOnItsClicker()
     {
         Start();
@@ -170,7 +191,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void Job17_IncomePopupsQueueHalfSecondApart_GrowButtonGrowsInactiveTrees()
+    public void IncomePopupsQueueHalfSecondApart_GrowButtonGrowsInactiveTrees()
     {
         Start();
         CUniversalObject chest = Obj("chest");
@@ -201,7 +222,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void Job9_UpgradePaysPriceAndAddsIncome()
+    public void UpgradePaysPriceAndAddsIncome()
     {
         BuildWorkshop();
         Button button = Obj("workshop").GetComponent<CObjectBuildLikeUpgrade>().UpgradeButton;
@@ -254,7 +275,7 @@ public class Issue5Tests
     }
 
     [Fact]
-    public void Job8_GraphFromGraf_NearestSplitLeafReachableRandomFree()
+    public void GraphFromGraf_NearestSplitLeafReachableRandomFree()
     {
         CWaypoins w = Graph();
         Assert.Equal(new List<int> { 0, 2, 3 }, w.getPath(0, 3));
