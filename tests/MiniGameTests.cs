@@ -82,6 +82,23 @@ public class MiniGameTests
     }
 
     [Fact]
+    public void Bang_AClickedTargetFreesItsPlaceOnce()
+    {
+        Host.Reset();
+        BangScene.Build();
+        BangGameController bang = Object.FindObjectOfType<BangGameController>();
+        bang.Pattern = new List<int> { 1 };
+        bang.PatternTime = 1;
+        bang.Positions.RemoveRange(1, 2);
+        Host.Frame();
+        Host.Run(2.5f);
+        Click(-4, 1);
+        Host.Run(3);
+        // The next target took the freed place; the clicked one's life ending does not free it again.
+        Assert.Single(Children("Targets"));
+    }
+
+    [Fact]
     public void Countdown_LastsEightySecondsOnHard_AHundredOtherwise()
     {
         Start(() => { Difficulty("HARD"); BangScene.Build(); });

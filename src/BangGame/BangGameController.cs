@@ -208,8 +208,7 @@ namespace BangGame
 			}
 			yield return Move (startPosition + Delta, Speed);
 			transform.position = startPosition + Delta;
-			// The wait time shrinks as Speed grows, for example Speed 2 gives 1 second. Move
-			// divides Speed by the distance, so here it is the value after the first move.
+			// The wait time shrinks as Speed grows, for example Speed 2 gives 1 second.
 			yield return new WaitForSeconds (2 / Speed);
 			yield return Move (startPosition, Speed);
             controller.FreePlace (PlaceIndex);
@@ -218,8 +217,8 @@ namespace BangGame
 		void OnMouseUp ()
 		{
 			Effect.Invoke ();
-			// Frees the position at once. The Life coroutine also calls FreePlace if it finishes
-			// within the 2 second destroy delay.
+			// Frees the position at once and stops the Life coroutine, so it frees it only once.
+			StopAllCoroutines ();
 			controller.FreePlace (PlaceIndex);
 			GetComponent<Collider2D> ().enabled = false;
 			Destroy (gameObject, 2f);
@@ -238,9 +237,9 @@ namespace BangGame
 		protected virtual IEnumerator Move (Vector3 to, float speed)
 		{
 			Vector3 start = transform.position;
-			// Changes the Speed field itself, so each later Move divides again. A zero distance
+			// Divides the given speed, not the Speed field, by the distance. A zero distance
 			// gives infinity or NaN.
-			Speed /= (start - to).magnitude;
+			speed /= (start - to).magnitude;
 			float t = 0;
 			while (t < 1)
 			{
@@ -248,7 +247,7 @@ namespace BangGame
 				yield return null;
 				// t is increased after the yield, so the first frame always draws the start
 				// position.
-				t += Time.deltaTime * Speed;
+				t += Time.deltaTime * speed;
 			}
 		}
     }
