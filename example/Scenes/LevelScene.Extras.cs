@@ -61,7 +61,7 @@ public static partial class LevelScene
         Hero.hero_type = E_PEOPLE_TYPE.E_HERO;
         Hero.invisible_wait_state = false;
         Hero.isInactiv = false;
-        Hero.setCurrentPosition(new Vector3(2, -4));
+        Hero.transform.position = new Vector3(2, -4);
 
         // The skeleton waits off the field until its base sends it along the road.
         GameObject skeleton = Kit.Obj("skeleton", null, 30, -30);
@@ -91,6 +91,7 @@ public static partial class LevelScene
         enemyBase.path_name = path.graph_name;
         enemyBase.enemyPrefrab = enemy;
         Kit.Set(enemyBase, "RespawnObject", Kit.Obj("cave", Root.transform, 5.5f, -2));
+        Kit.Set(enemyBase, "StartTimer", 8f);
         Kit.Set(enemyBase, "Timer", 8f);
         Enemies = enemiesGo.AddComponent<CEnemyController>();
         Enemies.enemies_base = new List<EnemyBase> { enemyBase };

@@ -152,6 +152,8 @@ public static partial class LevelScene
         GameObject image = Kit.Obj("image", go.transform);
         image.AddComponent<SpriteRenderer>();
         Animator animator = image.AddComponent<Animator>();
+        // With no transitions, layer 0 stays off InHome, the safe state that ends a worker's panic.
+        animator.AddState(0, "GoBack");
         animator.AddState(0, "InHome");
         animator.AddState(1, "InHome");
         animator.AddState(1, "GoBack");
@@ -172,8 +174,7 @@ public static partial class LevelScene
         worker.hero_type = E_PEOPLE_TYPE.E_WORKER;
         worker.invisible_wait_state = magick;
         worker.isInactiv = magick;
-        // Homes keep the walkers' depth rule (z from y), as every position they reach does.
-        worker.setCurrentPosition(new Vector3(x, y));
+        worker.transform.position = new Vector3(x, y);
         return worker;
     }
 

@@ -18,6 +18,7 @@ namespace game
 		public float single_string_time = 10;
 		float timer;
 		bool isNextSceneActive;
+		int lastChangeFrame = -1;
 
 		// Use this for initialization
 		void Start () 
@@ -105,6 +106,9 @@ namespace game
 
 		public void nextScene()
 		{
+			// A click on the button also releases the mouse: the slide changes once a frame.
+			if (lastChangeFrame == Time.frameCount) return;
+			lastChangeFrame = Time.frameCount;
 			// Sets the music for the slide being left. When isSoftMusic is too short, the music is
 			// soft.
 			bool isSoft=true;

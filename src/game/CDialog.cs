@@ -41,7 +41,7 @@ namespace game{
 		//Запускает диалоговый бабл
 		public void 
 		MainStart (Sprite[] _persSprites, Sprite[] _itemSprites, string _strings_key, bool _isLeftActiv){
-			audioSource = gameObject.AddComponent<AudioSource>();
+			if (!audioSource) audioSource = gameObject.AddComponent<AudioSource>();
 			persSprites = _persSprites;
 			if (persSprites == null)
 				persSprites = new Sprite[0];
@@ -95,8 +95,10 @@ namespace game{
 			// is detected here and in showNextString.
 			if (name != _name + name_end)
 				return name;
-			// Fallback for expression variants: "hero_sad" retries as "hero_name". Throws if the
-			// sprite name has no underscore.
+			// Fallback for expression variants: "hero_sad" retries as "hero_name". A name with no
+			// underscore has no variant, and its key is returned untranslated.
+			if (_name.LastIndexOf ('_') < 0)
+				return name;
 			_name = _name.Substring (0, _name.LastIndexOf ('_'));
 			Debug.Log (_name + name_end);
 			return TextReplaceController.getTextByKey (_name + name_end);

@@ -180,12 +180,12 @@ namespace game
 		}
 
 		/// <summary>
-		/// Ignores hits while the die animation plays so a kill is only counted once; HP falling to
-		/// zero or below starts the death sequence.
+		/// Ignores hits once dead or while the die animation plays so a kill is only counted once;
+		/// HP falling to zero or below starts the death sequence.
 		/// </summary>
 		public void HitEnemy(float damage=1)
 		{
-			if(StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateDie)
+			if(!isAlive() || StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateDie)
 				return;
 			current_HP -= damage;
 			if(current_HP>0)

@@ -165,7 +165,8 @@ namespace game
 
 
 
-                yield return new WaitForSeconds(Timer);
+                // The first enemy comes after StartTimer, the later ones after Timer.
+                yield return new WaitForSeconds(StartTimer > 0 ? StartTimer : Timer);
 
                 StartTimer = 0;
                 // Enemies below currentCount are the active ones, so the next slot in the list is

@@ -16,13 +16,14 @@ namespace game{
 		public IEnumerator show(int count, Sprite resSprite, Vector2 pos, bool isQueue){
 			if(isQueue){
 				// Queued pop-ups are spaced 0.5 s apart: a call while a pop-up is pending waits
-				// for its slot and pushes LastTime further.
+				// for its slot, which it has already pushed LastTime past.
 				float waitTime = LastTime - Time.time;
 				if(waitTime > 0){
 					LastTime += 0.5f;
 					yield return new WaitForSeconds (waitTime);
 				}
-				LastTime = Time.time + 0.5f;
+				else
+					LastTime = Time.time + 0.5f;
 			}
 			Transform trans = gameObject.transform;
 			gameObject.SetActive (true);

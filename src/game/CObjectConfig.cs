@@ -54,7 +54,7 @@ namespace game
                 string num = _name.Substring(1, 2);
                 int prob = int.Parse(num);
 
-                if (UnityEngine.Random.Range(0, 100) > prob)
+                if (UnityEngine.Random.Range(0, 100) >= prob)
                 { // Переходим на следующую стадию.
                     current_stage++;
                     return;

@@ -71,7 +71,7 @@ public class CPeople: MonoBehaviour {
 			return;
 		if (isMoving) {
 			move();
-			if ( nextRoadPoint > 0 && nextRoadPoint != targetRoadIndex && CWaypoins.Instance.getPoint( nextRoadPoint ).isDanger() )
+			if ( nextRoadPoint >= 0 && nextRoadPoint != targetRoadIndex && CWaypoins.Instance.getPoint( nextRoadPoint ).isDanger() )
 				problemOnRoad( CLevelController.Instance.getObjectByPlacePos(nextRoadPoint) );
 		}
 		else
@@ -115,6 +115,7 @@ public class CPeople: MonoBehaviour {
 		isMoving = true;
 		isArrived = false;
 		peopleTarget = null;
+		isRandomMove = false;
 
 		if ( road.Count > 1 ) {
 			// If the worker is already on the first segment of the new road, or is standing on a
@@ -270,8 +271,8 @@ public class CPeople: MonoBehaviour {
 
 		// Throws if every child of the point is dangerous, because noDanger is then empty.
 		int random = noDanger[ UnityEngine.Random.Range( 0, noDanger.Count ) ];
-		road[ 0 ] = random;
-		nextRoadPoint = random;
+		road[ 0 ] = lPoint.childs[ random ].point_number;
+		nextRoadPoint = road[ 0 ];
 		return lPoint.childs[ random ].position;
 	}
 		
@@ -502,7 +503,8 @@ public class CPeople: MonoBehaviour {
 	}
 	
 	public bool isInHome() {
-		return ( transform.position - home ).sqrMagnitude < 0.1f;
+		// Depth is left out: it follows y on the way, while home keeps its raw depth.
+		return ( (Vector2)( transform.position - home ) ).sqrMagnitude < 0.1f;
 	}
 
 	protected virtual void Arrived() {}

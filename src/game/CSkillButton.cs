@@ -92,7 +92,8 @@ public class CSkillButton : MonoBehaviour {
 
 		goldRing.fillAmount = 1.0f;
 		button.interactable = false;
-		work = workTime;
+		// The hero's time bonus, known only after the level starts, lengthens the button as the effect.
+		work = CSkillController.activeTimeWithBonus(workTime);
 	}
 	
 	private void setSkillBritenes(bool isBright) {
@@ -104,9 +105,9 @@ public class CSkillButton : MonoBehaviour {
 	private void Update() {
 		if(!isTimerActive) return;
 		work -= Time.deltaTime;
-		// The ring empties from 1 to 0 over workTime. For example, with workTime 10 and 4 seconds
+		// The ring empties from 1 to 0 over the active time. For example, with 10 seconds and 4
 		// elapsed, the fill is 0.6.
-		goldRing.fillAmount = work / workTime;
+		goldRing.fillAmount = work / CSkillController.activeTimeWithBonus(workTime);
 		if(work < 0) {
 			enableSkill(false);
 			// Each use raises the price of the next use by 15.

@@ -102,7 +102,7 @@ public class CSkillController : MonoBehaviour
 		// IEnumerator names below.
 		StartCoroutine(f_name);
 	}
-	private float activeTimeWithBonus(float _time)
+	public static float activeTimeWithBonus(float _time)
 	{
 		// The hero bonus extends duration by a percent. For example, 10 seconds with 20 percent
 		// gives 12.

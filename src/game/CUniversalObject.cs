@@ -447,6 +447,9 @@ namespace game
                 while (current_V_marker_visible > 0)
                 {
                     showMarker_V(false);
+                    // Each marker of a parallel stage was a paid click; the last is refunded below.
+                    if (stage.isPapallelWorks && current_V_marker_visible > 0)
+                        giveBackPrice();
                 }
             }
             else
@@ -536,7 +539,7 @@ namespace game
             yield return new WaitForSeconds(workTime);
 
             // Undoes the +1000 x shift that hides the reachable mark during timed or click work.
-            if(ReachableMarkTransform.position.x > 100f)
+            if(ReachableMarkTransform && ReachableMarkTransform.position.x > 100f)
             {
                 ReachableMarkTransform.position = ReachableMarkTransform.position - new Vector3(1000, 0, 0);
             }
@@ -803,7 +806,8 @@ namespace game
 
 
             NextStage = config.current_stage + 1;
-            ReachableMarkTransform.position += new Vector3(1000.0f, 0, 0);
+            if(ReachableMarkTransform)
+                ReachableMarkTransform.position += new Vector3(1000.0f, 0, 0);
 
             // A timer of zero or less finishes immediately and can chain into the next stage.
             if (stage.WorkTime <= 0)

@@ -258,7 +258,7 @@ namespace game
             }
             Point start = points[from];
 
-            for (Point t = start; t.point_number != to; t = t.search_parent)
+            for (Point t = start; t == null || t.point_number != to; t = t.search_parent)
             {
                 // readWay reached `from` above, so the parents lead to `to`; a null parent would
                 // still give an empty list.

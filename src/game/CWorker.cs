@@ -217,7 +217,11 @@ namespace game
             if (!is_bag)
                 CLevelController.Instance.AddResource(res);
             else
+            {
+                // A bag not yet carried home keeps its contents.
+                if (bag != null) foreach (var r in bag) res.AddResource(r.Key, r.Value);
                 bag = res;
+            }
             return is_bag;
         }
 
@@ -349,9 +353,9 @@ namespace game
 
         public bool isWorkerInSave()
         {
-            // Uses fullPathHash on layer 0, unlike isFreeState which compares shortNameHash on
-            // layer 1.
-            return StateMashine.GetCurrentAnimatorStateInfo(0).fullPathHash == stateInHome;
+            // stateInHome hashes the short state name, so the short name hash is compared, here
+            // on layer 0.
+            return StateMashine.GetCurrentAnimatorStateInfo(0).shortNameHash == stateInHome;
         }
 
         public AnimatorStateInfo getCurrentStateInfo()
