@@ -152,8 +152,11 @@ public class LevelExtrasTests
         Assert.Equal(6.75f, Speed, 3);
         Host.Run(11.5f);
         Assert.Equal(6.75f, Speed, 3);
+        // The button stays on as long, so the skill cannot be bought again while it runs.
+        Assert.True(Skill(E_SKILL_TYPE.E_SKILL_FAST_SPEED).GetComponent<CSkillButton>().isTimerActive);
         Host.Run(0.6f);
         Assert.Equal(4.5f, Speed, 3);
+        Assert.False(Skill(E_SKILL_TYPE.E_SKILL_FAST_SPEED).GetComponent<CSkillButton>().isTimerActive);
     }
 
     [Fact]
@@ -205,9 +208,12 @@ public class LevelExtrasTests
         Assert.True(worker.isMoving);
 
         enemy.HitEnemy(3);
+        // A second hit before the die state counts no second death.
+        enemy.HitEnemy(3);
         Assert.False(enemy.isAlive());
         Host.Run(4.1f);
         Assert.False(Seen(enemy));
+        Assert.Equal(0, Kit.Get<int>(LevelScene.Enemies.enemies_base[0], "currentCount"));
         Assert.Same(enemy, Enemy);
         RunUntil(() => Seen(enemy), 9);
         Assert.True(enemy.isAlive());

@@ -149,25 +149,91 @@ public class LevelTests
         RunUntil(() => Obj("tree_right").config.current_stage < 0, 15);
     }
 
-    [Fact]
-    public void ScaredWorkerCancelsItsOwnOrder_TheOtherFinishes()
+    // The mine's first stage takes two workers side by side; both are ordered and paid.
+    static CUniversalObject MineOrderedTwice()
     {
-        Start();
         CUniversalObject mine = Obj("mine");
         Stage dig = mine.config.getCurrentStage();
         dig.Workers = new[] { dig.Workers[0], dig.Workers[0] };
         List<Vector3> offsets = Kit.Get<List<Vector3>>(mine, "Offsets");
         offsets.Add(offsets[0]);
+        Kit.Get<List<Renderer>>(mine, "V_Markers").Add(Kit.Obj("marker_V1", mine.transform).AddComponent<SpriteRenderer>());
         Clicked("mine");
         Clicked("mine");
+        return mine;
+    }
+
+    [Fact]
+    public void ScaredWorkerCancelsItsOwnOrder_TheOtherFinishes()
+    {
+        Start();
+        CUniversalObject mine = MineOrderedTwice();
         Assert.Same(mine, W(2).getTarget());
         Host.Run(0.5f);
         W(1).ScareMe();
         Assert.Null(W(1).getTarget());
+        Assert.True(W(1).isWorkerInPanic());
+        // The animator's InHome state is the safe one that ends the panic.
+        W(1).GetComponentInChildren<Animator>().Play("InHome", 0);
+        Assert.False(W(1).isWorkerInPanic());
         Assert.Same(mine, W(2).getTarget());
         Assert.Equal(15, Stock(0));
         RunUntil(() => W(1).isInHome() && W(2).getTarget() == null, 15);
         Assert.Equal(10, CLevelController.Instance.all_level_resource[R(3)]);
+    }
+
+    [Fact]
+    public void CancellingEveryOrderOfAParallelStageRefundsEachClick()
+    {
+        Start();
+        CUniversalObject mine = MineOrderedTwice();
+        Assert.Equal(10, Stock(0));
+        CUnitController.Instance.removeWorkerTarget(mine, true);
+        Assert.Equal(20, Stock(0));
+        Assert.Null(W(1).getTarget());
+        Assert.Null(W(2).getTarget());
+    }
+
+    [Fact]
+    public void DangerOnTheFirstWaypointTurnsTheWorkerBack()
+    {
+        Start();
+        Clicked("mine");
+        // From home the worker first walks to waypoint 0.
+        CWaypoins.Instance.getPoint(0).setDanger(true);
+        Host.Frame();
+        Assert.Null(W(1).getTarget());
+        Assert.Equal(20, Stock(0));
+    }
+
+    [Fact]
+    public void RandomWalkStepsToNeighbours_UntilTheWorkerIsSentHome()
+    {
+        Start();
+        CWorker worker = W(1);
+        typeof(CPeople).GetMethod("RandomMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(worker, null);
+        for (int i = 0; i < 90; i++)
+        {
+            Host.Frame();
+            Point last = CWaypoins.Instance.getPoint(worker.getLastRoadPoint());
+            Point next = CWaypoins.Instance.getPoint(Kit.Get<int>(worker, "nextRoadPoint"));
+            Assert.True(next == last || last.childs.Contains(next));
+        }
+        worker.goHome();
+        RunUntil(() => worker.isInHome() && !worker.isMoving, 15);
+    }
+
+    [Fact]
+    public void TimedStageRunsOnAnObjectWithoutAReachableMark()
+    {
+        Host.Reset();
+        PlayerPrefs.DeleteAll();
+        Scenes.Build("level");
+        Obj("well").transform.Find("reachable_mark").SetParent(null);
+        Host.Frame();
+        Host.Run(3.2f);
+        Assert.Equal(2, Obj("well").config.current_stage);
+        Assert.Equal(5, Stock(4));
     }
 
     [Fact]

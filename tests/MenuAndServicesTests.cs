@@ -138,6 +138,21 @@ public class MenuAndServicesTests
         Assert.Equal("MapScene", Host.SceneName);
     }
 
+    // Plays the event system's part: releasing the mouse on the Next button clicks it in that frame.
+    class ReleaseClicksNext : MonoBehaviour
+    {
+        void Update() { if (Input.GetMouseButtonUp(0)) GameObject.Find("Next").GetComponent<Button>().onClick.Invoke(); }
+    }
+
+    [Fact]
+    public void CartoonButtonClickChangesOneSlide()
+    {
+        Start("cartoon");
+        new GameObject("event_system").AddComponent<ReleaseClicksNext>();
+        Click();
+        Assert.Equal("One night a storm broke the bridge and the mill.", Text("Text"));
+    }
+
     [Fact]
     public void LevelCartoonWithoutMedalReturnsToMenu()
     {

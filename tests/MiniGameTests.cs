@@ -159,6 +159,15 @@ public class MiniGameTests
     }
 
     [Fact]
+    public void Dialogue_PortraitWithNoNameAndNoUnderscoreShowsItsKey()
+    {
+        Start(CardScene.Build);
+        Object.FindObjectOfType<CDialog>().MainStart(new[] { Sprite.Create("stranger"), Sprite.Create("elder") }, null, "card_dlg", true);
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains("stranger_name", new[] { Text("name_left"), Text("name_right") });
+    }
+
+    [Fact]
     public void Card_DealGivesEachTypeItsCount_MissFlipsBack_SameCardTwiceCountsOnce()
     {
         Start(CardScene.Build);
