@@ -80,7 +80,7 @@ namespace BangGame
 			// Stops early when positions run out, so leftover digits of the entry are dropped.
 			while (Sequense > 0 && freeIndexes.Count > 0)
 			{
-				Target newTarget = Instantiate (TargetPrefab[Sequense%10-1]) as  Target; 
+				Target newTarget = Instantiate (TargetPrefab[Sequense%10-1]);
 				Sequense /= 10;
 
 				int PlaceIndex = getFreeIndex (freeIndexes);
@@ -126,7 +126,7 @@ namespace BangGame
             // Pushes the next spawn far beyond any game length, which in effect stops new targets.
             PatternTimeLeft = 100000;
             Transform panel = this.transform.Find("Minigame_Interface").Find("level_result_panel");
-            panel.GetComponent<MiniGame.ResultPanel>().show();
+            panel.GetComponent<ResultPanel>().show();
 
 		}
 	}

@@ -86,7 +86,7 @@ namespace CarGame
 			// StartBordersPositions gives getFreeIndex -1, which then fails as a list index.
 			while (Sequense > 0)
 			{
-				Border newBorder = Instantiate (BordersPrefab[Sequense%10-1]) as  Border; 
+				Border newBorder = Instantiate (BordersPrefab[Sequense%10-1]);
 				Sequense /= 10;
 				newBorder.transform.position=StartBordersPositions[getFreeIndex (freeIndexes)].position;
 				newBorder.setActiv(1,true);
@@ -120,7 +120,7 @@ namespace CarGame
             // moving.
             ToNextPatternLeft = 100000;
             Transform panel = this.transform.Find("Minigame_Interface").Find("level_result_panel");
-            panel.GetComponent<MiniGame.ResultPanel>().show();
+            panel.GetComponent<ResultPanel>().show();
 		}
     }
 }

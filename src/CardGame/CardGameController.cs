@@ -172,7 +172,7 @@ namespace CardGame
             yield return new WaitForSeconds(1);
 
             Transform panel = this.transform.Find("level_result_panel");
-            panel.GetComponent<game.CLevelResult>().show();
+            panel.GetComponent<CLevelResult>().show();
         }
 
         private Transform GetWinCard()

@@ -29,7 +29,7 @@ namespace game
             if (gameObject.name.Length>10)
             {
                 string levelName = gameObject.name.Remove(0, 10);
-                int medals = game.CProfileManager.getProperty("level" + levelName + "_medal");
+                int medals = CProfileManager.getProperty("level" + levelName + "_medal");
                 // Level "1" always plays. Any other level with a medal value of 0 goes back to the
                 // main menu instead.
                 if (levelName == "1") medals = -1;

@@ -165,7 +165,7 @@ namespace game
             }
 
             if (level < 100)                 
-                return getElementByIndex(HardLevelsGoldTime,lvl);;
+                return getElementByIndex(HardLevelsGoldTime,lvl);
             
             if (level < 1000)                 
                 return getElementByIndex(HardExtraLevelsGoldTime,lvl);

@@ -51,8 +51,7 @@ namespace game
             // next stage. The two digits are fixed: "%30mine" gives 30 and "mine".
             if (_name[0] == '%')
             {
-                string num = _name.Substring(1, 2);
-                int prob = int.Parse(num);
+                int prob = int.Parse(_name.Substring(1, 2));
 
                 if (UnityEngine.Random.Range(0, 100) >= prob)
                 { // Переходим на следующую стадию.

@@ -368,8 +368,7 @@ public class CPeople: MonoBehaviour {
 		RaycastHit2D[] inRays = Physics2D.LinecastAll( outPoint, inPoint );
 		if ( inRays.Length <= 0 ) 
 			return new Vector3( float.NaN, float.NaN, float.NaN );
-		Vector2 help = inRays[ inRays.Length - 1 ].point;
-		return help;
+		return inRays[ inRays.Length - 1 ].point;
 	}
 
 	private Vector3 getOffset(int penult, int last) {

@@ -600,7 +600,7 @@ namespace game
                 while (t <= 1.0f)
                 {
                     // Each of the 3 flashes lasts about 1/3 s, peaking at 0.4 white.
-                    t += Time.deltaTime * 6 * 1.0f;
+                    t += Time.deltaTime * 6;
                     float kw = (1 - t * t) * 0.4f;
                     Color hit_color = Color.Lerp(normal_color, Color.white, kw);
                     main_image.SetTempColor(hit_color);

@@ -24,7 +24,6 @@ namespace game
 
         private CUniversalObject target;
         private ResourceList bag;
-        private bool tmp_b = true;
         private Slider timing_slider;
         private float workTime, startWorkTime;
         private GameObject starRenderer;
@@ -197,7 +196,7 @@ namespace game
         public override void setVisible(bool b)
         {
             base.setVisible(b);
-            if ((bool)starRenderer) starRenderer.GetComponent<Renderer>().enabled = b;
+            if (starRenderer) starRenderer.GetComponent<Renderer>().enabled = b;
         }
 
         /// <summary>
@@ -259,7 +258,7 @@ namespace game
                 StateMashine.SetFloat(floatBag, 0f);
                 setEffectByName("scary_particle", false);
                 // Workers configured to wait invisibly disappear when they reach home.
-                setVisible(invisible_wait_state ? false : true);
+                setVisible(!invisible_wait_state);
                 if (bag != null)
                     CLevelController.Instance.AddResource(bag);
                 bag = null;
@@ -303,7 +302,7 @@ namespace game
         {
             // Carpet and Animator must be found before base.Start, which may already call
             // setVisible or setRoadProperty.
-            carpet = transform.Find("image").Find("carpet").gameObject as GameObject;
+            carpet = transform.Find("image").Find("carpet").gameObject;
             StateMashine = CommonIncludes.getChildGameObject(gameObject, "image").GetComponent<Animator>();
             base.Start();
             if (CommonIncludes.getChildGameObject(gameObject, "timing") != null) {

@@ -47,7 +47,7 @@ namespace game
         /// </summary>
         public bool isListNode()
         {
-            return childs.Count > 1 ? false : true;
+            return childs.Count <= 1;
         }
 
         public bool isDanger()
