@@ -39,10 +39,10 @@ public class CSkillController : MonoBehaviour
 		skills.Add(E_SKILL_TYPE.E_SKILL_PLUS_WORKER);
 		skills.Add(E_SKILL_TYPE.E_SKILL_PLUS_RES);
 		SkillNeedColla = new int[5];
-		foreach (CLevelConfig.Skill anychar in config) {
+		foreach (CLevelConfig.Skill levelSkill in config) {
 			for ( int i = 0; i < skills.Count; i++ ) {
-				if ( anychar.skill == skills[ i ]) {
-					SkillNeedColla[ i ] = anychar.need_colla;
+				if ( levelSkill.skill == skills[ i ]) {
+					SkillNeedColla[ i ] = levelSkill.need_colla;
 				}
 			}
 		}
@@ -60,7 +60,7 @@ public class CSkillController : MonoBehaviour
 			button.transform.localPosition = buttonPosition;
 			buttonPosition.x += distance;
 			// Sprites and active times are indexed by the enum value, not by position in skills.
-			button.setParametrs(activeSkillSprites[p], skillPress, getFuncName(skills[i]), SkillNeedColla[i], SkillActiveTime[(int)skills[i]]);
+			button.setParametrs(activeSkillSprites[p], skillPress, getFuncName(skills[i]), SkillNeedColla[i], SkillActiveTime[p]);
 			if ( getFuncName( skills[ i ] ) == "SKILL_RANDOM_RES" )
 				random_res_position = transform.gameObject.GetComponent<RectTransform>().localPosition + button.GetComponent<RectTransform>().anchoredPosition3D;
 		}
@@ -114,7 +114,7 @@ public class CSkillController : MonoBehaviour
 	IEnumerator SKILL_SPEED_UP()
 	{
 		CUnitController.Instance.speedUp(1.5f);
-		yield return new WaitForSeconds( activeTimeWithBonus( SkillActiveTime[ 0 ] ) );
+		yield return new WaitForSeconds( activeTimeWithBonus( SkillActiveTime[ (int)E_SKILL_TYPE.E_SKILL_FAST_SPEED ] ) );
 		// Speed is restored by applying the opposite amount. This relies on speedUp being
 		// additive.
 		CUnitController.Instance.speedUp(-1.5f);
@@ -135,7 +135,7 @@ public class CSkillController : MonoBehaviour
 	IEnumerator SKILL_ADD_WORKER() {
 
 		CUnitController.Instance.MagickWorkerSetActiv( true );
-		yield return new WaitForSeconds(activeTimeWithBonus(SkillActiveTime[5]));
+		yield return new WaitForSeconds(activeTimeWithBonus(SkillActiveTime[(int)E_SKILL_TYPE.E_SKILL_PLUS_WORKER]));
 		CUnitController.Instance.MagickWorkerSetActiv( false );
 	}
 	
@@ -147,7 +147,7 @@ public class CSkillController : MonoBehaviour
 			CLevelController.Instance.addBonusIncomeResource( ResourceList.BaseResources[resourcesSet[i]], addCount);
 		}
 		// This duration ignores the hero time bonus, unlike the other timed skills.
-		yield return new WaitForSeconds(SkillActiveTime[4]);
+		yield return new WaitForSeconds(SkillActiveTime[(int)E_SKILL_TYPE.E_SKILL_MORE_RES]);
 		for (int i = 0; i < resourcesSet.Length; i++) {
 			CLevelController.Instance.addBonusIncomeResource( ResourceList.BaseResources[resourcesSet[i]], -addCount);
 		}
