@@ -22,6 +22,7 @@ public class CSkillButton : MonoBehaviour {
 	public AudioClip skill_press_clip, skill_stop_clip, skill_ready_clip;
 
 	private float work = 0;
+	private float activeTime;
 	private ResourceList need_resource = new ResourceList();
 	private AudioSource audioSource;
 
@@ -93,7 +94,7 @@ public class CSkillButton : MonoBehaviour {
 		goldRing.fillAmount = 1.0f;
 		button.interactable = false;
 		// The hero's time bonus, known only after the level starts, lengthens the button as the effect.
-		work = CSkillController.activeTimeWithBonus(workTime);
+		work = activeTime = CSkillController.activeTimeWithBonus(workTime);
 	}
 	
 	private void setSkillBritenes(bool isBright) {
@@ -107,7 +108,7 @@ public class CSkillButton : MonoBehaviour {
 		work -= Time.deltaTime;
 		// The ring empties from 1 to 0 over the active time. For example, with 10 seconds and 4
 		// elapsed, the fill is 0.6.
-		goldRing.fillAmount = work / CSkillController.activeTimeWithBonus(workTime);
+		goldRing.fillAmount = work / activeTime;
 		if(work < 0) {
 			enableSkill(false);
 			// Each use raises the price of the next use by 15.
